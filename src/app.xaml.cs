@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Runtime.ExceptionServices;
 using Welberex.GameSuite.Library;
+using Localization = Welberex.GameSuite.Library.Localization;
 using Welberex.GameSuite.SystemAccess;
 using Microsoft.Win32;
 using System.Threading;

@@ -22,6 +22,82 @@ namespace Welberex.GameSuite.Models
         }
     }
 
+    public class Scroll_Zoom_Content
+    {
+        public bool bVerticalScrolling;
+        public bool bUpDirection;
+        public bool bHorizontalScrolling;
+        public bool bRightDirection;
+        public int iScrollSpeed;
+        public bool bZoom;
+
+        /// <summary>
+        /// bDefault switches scrolling and zoom on. Both directions start normal, not reversed.
+        /// </summary>
+        public Scroll_Zoom_Content(bool bDefault)
+        {
+            bVerticalScrolling = bDefault;
+            bUpDirection = true;
+            bHorizontalScrolling = bDefault;
+            bRightDirection = true;
+            iScrollSpeed = 0;
+            bZoom = bDefault;
+        }
+    }
+
+    public class Swipes_PreProgrammed_Content
+    {
+        public bool bTextEditor;
+        public bool bRightClick;
+        public bool bInputMethod;
+        public bool bWndsearch;
+
+        /// <summary>
+        /// The pre-programmed actions start on when this mode is the default one.
+        /// </summary>
+        public Swipes_PreProgrammed_Content(bool bDefault)
+        {
+            bTextEditor = bDefault;
+            bRightClick = bDefault;
+            bInputMethod = bDefault;
+            bWndsearch = bDefault;
+        }
+    }
+
+    public class Swipes_RecordYour_Content
+    {
+        public bool bSwipeLeft;
+        public byte[] bSwipeLeftAction;
+        public string sSwipeLeftActionName;
+        public int iSwipeLeftRecordTime;
+
+        public bool bSwipeRight;
+        public byte[] bSwipeRightAction;
+        public string sSwipeRightActionName;
+        public int iSwipeRightRecordTime;
+
+        public int iSwipeSensitivity;
+
+        /// <summary>
+        /// Both swipes start on when this mode is the default one. Names start empty and actions
+        /// stay null until one is recorded.
+        /// </summary>
+        public Swipes_RecordYour_Content(bool bDefault)
+        {
+            bSwipeLeft = bDefault;
+            bSwipeLeftAction = null;
+            sSwipeLeftActionName = "";
+            iSwipeLeftRecordTime = 0;
+
+            bSwipeRight = bDefault;
+            bSwipeRightAction = null;
+            sSwipeRightActionName = "";
+            iSwipeRightRecordTime = 0;
+
+            iSwipeSensitivity = 0;
+        }
+    }
+
     public class Press_Zone_Content
     {
         public string sActionName;

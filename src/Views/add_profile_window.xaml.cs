@@ -216,7 +216,7 @@ namespace Welberex.GameSuite.Views
 
                 if ((AppPath.Length > 0) && File.Exists(AppPath))
                 {
-                    appIcon = Icon.ExtractAssociatedIcon(AppPath);
+                    appIcon = System.Drawing.Icon.ExtractAssociatedIcon(AppPath);
                 }
             }
 
@@ -383,7 +383,7 @@ namespace Welberex.GameSuite.Views
                         if (bitmap != null)
                         {
                             IntPtr nativeIcon = bitmap.GetHicon();
-                            Icon icon = Icon.FromHandle(nativeIcon);
+                            Icon icon = System.Drawing.Icon.FromHandle(nativeIcon);
                             return icon;
                         }
                     }

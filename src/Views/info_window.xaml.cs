@@ -2,7 +2,7 @@ namespace Welberex.GameSuite.Views
 {
     using System.Windows;
     using System.Windows.Controls;
-    using Library;
+    using Localization = Library.Localization;
 
     /// <summary>
     /// Interaction logic for Info_Window.xaml
