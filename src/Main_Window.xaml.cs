@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Threading;
@@ -180,6 +181,8 @@ namespace Welberex.GameSuite
             newProfile.sProfilePath = pszProfilepath;
             newProfile.sProfileName  = pszProfileName;
             newProfile.sProfileAppName = pszAppName;
+            // The exe is read back too, so the next save of this profile keeps it.
+            newProfile.sProfileExecuteName = Configuration.Instance.GetStoredAppExe();
             newProfile.iPressZoneCount  = SmartBarZones.iZonesNumber;
 
             Add_Setting_To_Profile(newProfile, SmartBarZones, SmartBarScrollAndZoom, SmartBarGestureSettings);
@@ -483,7 +486,8 @@ namespace Welberex.GameSuite
                     return false;
                 }
 
-                if ((Var1.Zones[index].bZoneAction != null) && Var2.Zones[index].bZoneAction != null)
+                if ((Var1.Zones[index].bZoneAction != null) && Var2.Zones[index].bZoneAction != null
+                    && !Var1.Zones[index].bZoneAction.SequenceEqual(Var2.Zones[index].bZoneAction))
                 {
                     return false;
                 }
@@ -2034,6 +2038,7 @@ namespace Welberex.GameSuite
                 // logos and the swipe graphic unset.
                 Stream iconStream = Application.GetResourceStream(new Uri(sResourceName, UriKind.Relative)).Stream;
                 Icon = BitmapFrame.Create(iconStream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
+                iconStream.Dispose();
 
                 Product_Logo_Image.Source = new BitmapImage(new Uri(sProductLogoName, UriKind.Relative));
                 Vendor_Logo_Image.Source = new BitmapImage(new Uri(sVendorLogoName, UriKind.Relative));

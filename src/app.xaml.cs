@@ -61,6 +61,7 @@ namespace Welberex.GameSuite
                                 MessageBoxButton.OK
                                 );
                 App.Current.Shutdown(ERROE_NO_DEVICE);
+                return;
             }
 
 
@@ -105,10 +106,10 @@ namespace Welberex.GameSuite
 
              // send syngame handle to TP driver
               IntPtr hwnd = Configuration.Instance.GetSynTpEnh();
-              // This sends the process's main window handle, which exists only after a window has
-              // been shown. With /hidegui it can be IntPtr.Zero. SendMessage waits until the
-              // receiving window has handled the message.
-              SendMessage(hwnd, uiWM_MOUSECTRL_MAINSETTINGS_HWND, System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle, IntPtr.Zero);
+              // This sends the main window's handle, which is created here when /hidegui has kept
+              // the window from being shown. SendMessage waits until the receiving window has
+              // handled the message.
+              SendMessage(hwnd, uiWM_MOUSECTRL_MAINSETTINGS_HWND, new System.Windows.Interop.WindowInteropHelper(window).EnsureHandle(), IntPtr.Zero);
         }
 
         private void SystemEvents_PowerModeChanged(object sender, PowerModeChangedEventArgs e)

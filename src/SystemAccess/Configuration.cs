@@ -275,6 +275,11 @@ namespace Welberex.GameSuite.SystemAccess
             }
         }
 
+        public string GetStoredAppExe()
+        {
+            return ReadString(SETTINGS_KEY, "AppExe", null);
+        }
+
         public SmartBarZones GetSmartBarZones(bool bDefault, ref string sAppName)
         {
             sAppName = GetStoredAppName(bDefault, sAppName);

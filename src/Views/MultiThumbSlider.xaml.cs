@@ -232,9 +232,13 @@ namespace Welberex.GameSuite.Views
             {
                 if (Slider_Boundary_Check(sender, e)) return;
                 // This is attached to both Slider2 and Slider4. It pulls Slider2 down and pushes
-                // Slider4 up so each stays MIN_SLIDER_VAL away from Slider3.
+                // Slider4 up so each stays MIN_SLIDER_VAL away from Slider3. A hidden Slider4
+                // stays at 0.
                 Slider2.Value = Math.Min(Slider3.Value - MIN_SLIDER_VAL, Slider2.Value);
-                Slider4.Value = Math.Max(Slider4.Value, Slider3.Value + MIN_SLIDER_VAL);
+                if (Slider4.Visibility == Visibility.Visible)
+                {
+                    Slider4.Value = Math.Max(Slider4.Value, Slider3.Value + MIN_SLIDER_VAL);
+                }
             }
             Slider3ValueChanged(this, e);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -40,7 +41,7 @@ namespace Welberex.GameSuite.Views
             if (sKey.Contains((String)Application.Current.Resources["IDS_Record_Editor_Delay"]))
             {
                 // The second space-separated token must be the delay value. It reaches
-                // Convert.ToInt32 without passing the digit filter.
+                // the TextChanged check without passing the digit filter.
                 String[] sDelayToken = sKey.Split(' ');
                 m_sDelayTime = sDelayToken[1];
                 m_bDisableDeleteButon = true;
@@ -161,8 +162,8 @@ namespace Welberex.GameSuite.Views
         /// <param name="e">PreviewTextInput event argument</param>
         private void Record_Key_Edit_Time_TextBox_Previewed(object sender, TextCompositionEventArgs e)
         {
-            // Only the last character of the composed text is checked.
-            if(!Char.IsDigit(e.Text,e.Text.Length-1))
+            // Every character of the composed text must be a digit.
+            if(!e.Text.All(Char.IsDigit))
             {
                 e.Handled = true;
             }
@@ -179,9 +180,18 @@ namespace Welberex.GameSuite.Views
             // An emptied box keeps the last stored delay.
             if (edTextBox.Text.Length > 0)
             {
-                // Values above 30000 ms are clamped, so a typed "45000" becomes "30000". The
-                // assignment raises this handler again, which then stores the clamped text.
-                if (Convert.ToInt32(edTextBox.Text) > 30000)
+                int iDelayTime;
+                bool bNumber = int.TryParse(edTextBox.Text, NumberStyles.None, CultureInfo.InvariantCulture, out iDelayTime);
+                // Text that is not a plain number, such as a pasted word or a space, goes back to
+                // the last stored delay.
+                if (!bNumber && !edTextBox.Text.All(c => c >= '0' && c <= '9'))
+                {
+                    edTextBox.Text = m_sDelayTime;
+                }
+                // Values above 30000 ms are clamped, so a typed "45000" becomes "30000", and so
+                // are digits past the int range. The assignment raises this handler again, which
+                // then stores the clamped text.
+                else if (!bNumber || iDelayTime > 30000)
                 {
                     edTextBox.Text = (30000).ToString();
                 }

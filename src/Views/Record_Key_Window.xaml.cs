@@ -42,18 +42,18 @@ namespace Welberex.GameSuite.Views
 
         /// <summary>
         /// Writes the current name into the description field before returning the macro. Offset 12
-        /// skips the three Int32 header fields of KeyMacro. The overlay covers 64 bytes, which is
-        /// 32 UTF-16 characters, and the zero-filled buffer clears what a shorter name leaves
-        /// unused.
+        /// skips the three Int32 header fields of KeyMacro. The overlay covers 128 bytes, which is
+        /// the 64 UTF-16 characters of wcDescription; a longer name is cut there, and the
+        /// zero-filled buffer clears what a shorter name leaves unused.
         /// </summary>
         public Byte[] Get_Key_Action()
         {
             if (m_bActionKey != null)
             {
                 // Convert string for Macro description
-                Byte[] overlay2 = new Byte[MAX_DESCRIPTION_LENGTH];
+                Byte[] overlay2 = new Byte[MAX_DESCRIPTION_LENGTH * sizeof(ushort)];
                 Byte[] desc = Encoding.Unicode.GetBytes(this.Get_Action_Name());
-                desc.CopyTo(overlay2, 0);
+                Array.Copy(desc, overlay2, Math.Min(desc.Length, overlay2.Length));
 
                 // overlay description
                 overlay2.CopyTo(m_bActionKey, 12);
@@ -772,12 +772,15 @@ namespace Welberex.GameSuite.Views
                                 int iSubNode = 1;
                                 if (selectedItem.HasItems)
                                 {
-                                    // Delay nodes are not events, so they are skipped. One is
-                                    // added for the group key itself, and DeleteKey doubles the
-                                    // total into events. Example: a group with two keys removes 6
-                                    // events.
-                                    foreach (TreeViewItem node in (System.Collections.IEnumerable)selectedItem.Items)
+                                    // Delay nodes are not events, so they are skipped. Keys
+                                    // nested at any depth are counted, one is added for the group
+                                    // key itself, and DeleteKey doubles the total into events.
+                                    // Example: a group with two keys removes 6 events.
+                                    var nodes = selectedItem.Items.Cast<TreeViewItem>().ToList();
+                                    for (int index = 0; index < nodes.Count; index++)
                                     {
+                                        TreeViewItem node = nodes[index];
+                                        nodes.AddRange(node.Items.Cast<TreeViewItem>());
                                         if (node.Header.ToString().Contains((String)Application.Current.Resources["IDS_Record_Editor_Delay"]))
                                         {
                                             continue;

@@ -28,6 +28,9 @@ namespace Welberex.GameSuite.Views
         internal const int APP_SIGNATURE_LENGTH = 15;
         internal const int APP_NAME_MAX_LENGTH = 30;
 
+        [System.Runtime.InteropServices.DllImport("user32.dll", SetLastError = true)]
+        static extern bool DestroyIcon(IntPtr hIcon);
+
         public ObservableCollection<AppComboboxData> AppData { get; private set; }
         private string m_sProfileName { get; set; }
         private string m_sAppName { get; set; }
@@ -84,7 +87,7 @@ namespace Welberex.GameSuite.Views
                                 String AppExe = (String)appRegKey.GetValue("AppExe");
                                 if (AppExe != null)
                                 {
-                                    String AppPath = (String)appRegKey.GetValue("AppPath");
+                                    String AppPath = (String)appRegKey.GetValue("AppPath", String.Empty);
                                     String AppUserModelId = (String)appRegKey.GetValue("AppUserModelId");
                                     String AppPackageName = (String)appRegKey.GetValue("AppPackageName");
                                     // Names over 30 characters are cut to 30 and get "...", so a
@@ -132,7 +135,7 @@ namespace Welberex.GameSuite.Views
                                 String AppExe = (String)appRegKey.GetValue("AppExe");
                                 if (AppExe != null)
                                 {
-                                    String AppPath = (String)appRegKey.GetValue("AppPath");
+                                    String AppPath = (String)appRegKey.GetValue("AppPath", String.Empty);
                                     String AppUserModelId = (String)appRegKey.GetValue("AppUserModelId");
                                     String AppPackageName = (String)appRegKey.GetValue("AppPackageName");
                                     // Uses the same 30-character cut as the HKLM list.
@@ -187,6 +190,9 @@ namespace Welberex.GameSuite.Views
                 MemoryStream mono = new MemoryStream();
                 Bitmap bitmap = icon.ToBitmap();
                 bitmap.Save(mono, System.Drawing.Imaging.ImageFormat.Png);
+                bitmap.Dispose();
+                // The decoder reads from the current position, so the stream is rewound.
+                mono.Position = 0;
                 return mono;
             }
             return null;
@@ -383,7 +389,10 @@ namespace Welberex.GameSuite.Views
                         if (bitmap != null)
                         {
                             IntPtr nativeIcon = bitmap.GetHicon();
-                            Icon icon = System.Drawing.Icon.FromHandle(nativeIcon);
+                            bitmap.Dispose();
+                            // The clone owns a copy of the handle, so the original is destroyed.
+                            Icon icon = (Icon)System.Drawing.Icon.FromHandle(nativeIcon).Clone();
+                            DestroyIcon(nativeIcon);
                             return icon;
                         }
                     }
