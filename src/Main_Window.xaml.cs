@@ -1494,14 +1494,14 @@ namespace Welberex.GameSuite
             // The slider is inverted: stored sensitivity = (10 - slider) × default. For example,
             // with a default of 5, slider 7 stores 15, and 15 shows as 7 again. The default must
             // be non-zero.
-            Swipe_Sensitivity_Slider.Value = Convert.ToDouble((10 - (m_Profiles[m_iSelectedProfileIndex].Swipes.YourOwn.iSwipeSensitivity / m_SmartBarGestureSettings_def.iSwipeSensitivity)));
+            Swipe_Sensitivity_Slider.Value = Convert.ToDouble(((int)SmartBarGestureSettings.GestureConst.Swip_Sensitivity_Max_Level - (m_Profiles[m_iSelectedProfileIndex].Swipes.YourOwn.iSwipeSensitivity / m_SmartBarGestureSettings_def.iSwipeSensitivity)));
         }
 
         private void Swipe_Sensitivity_Slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             double Value = ((Slider)sender).Value;
 
-            m_Profiles[m_iSelectedProfileIndex].Swipes.YourOwn.iSwipeSensitivity = (10 - (int)Value) * m_SmartBarGestureSettings_def.iSwipeSensitivity;
+            m_Profiles[m_iSelectedProfileIndex].Swipes.YourOwn.iSwipeSensitivity = ((int)SmartBarGestureSettings.GestureConst.Swip_Sensitivity_Max_Level - (int)Value) * m_SmartBarGestureSettings_def.iSwipeSensitivity;
         }
 
         private void Swipes_Action_Set()
@@ -1611,10 +1611,10 @@ namespace Welberex.GameSuite
                 case 5:
                     sResult = (string)Application.Current.Resources["IDS_Zone_5"];
                     break;
-                case 11:
+                case (int)SmartBarZones.EGameSuite.egsSwipe_Left_ID:
                     sResult = (string)Application.Current.Resources["IDS_Swipe_Left"];
                     break;
-                case 12:
+                case (int)SmartBarZones.EGameSuite.egsSwipe_Right_ID:
                     sResult = (string)Application.Current.Resources["IDS_Swipe_Right"];
                     break;
                 default:
@@ -1646,11 +1646,11 @@ namespace Welberex.GameSuite
                     sActionName = m_Profiles[m_iSelectedProfileIndex].PressZone[iIndex - 1].sActionName;
                     bAction = m_Profiles[m_iSelectedProfileIndex].PressZone[iIndex - 1].bZoneAction;
                     break;
-                case 11:
+                case (int)SmartBarZones.EGameSuite.egsSwipe_Left_ID:
                     sActionName = m_Profiles[m_iSelectedProfileIndex].Swipes.YourOwn.sSwipeLeftActionName;
                     bAction = m_Profiles[m_iSelectedProfileIndex].Swipes.YourOwn.bSwipeLeftAction;
                     break;
-                case 12:
+                case (int)SmartBarZones.EGameSuite.egsSwipe_Right_ID:
                     sActionName = m_Profiles[m_iSelectedProfileIndex].Swipes.YourOwn.sSwipeRightActionName;
                     bAction = m_Profiles[m_iSelectedProfileIndex].Swipes.YourOwn.bSwipeRightAction;
                     break;
@@ -1684,12 +1684,12 @@ namespace Welberex.GameSuite
                         m_Profiles[m_iSelectedProfileIndex].PressZone[iIndex - 1].iZoneRecordTime = recordKeyWindow.Get_Record_Time();
                         m_Profiles[m_iSelectedProfileIndex].PressZone[iIndex - 1].bZoneAction = recordKeyWindow.Get_Key_Action();
                         break;
-                    case 11:
+                    case (int)SmartBarZones.EGameSuite.egsSwipe_Left_ID:
                         m_Profiles[m_iSelectedProfileIndex].Swipes.YourOwn.sSwipeLeftActionName = recordKeyWindow.Get_Action_Name();
                         m_Profiles[m_iSelectedProfileIndex].Swipes.YourOwn.iSwipeLeftRecordTime = recordKeyWindow.Get_Record_Time();
                         m_Profiles[m_iSelectedProfileIndex].Swipes.YourOwn.bSwipeLeftAction = recordKeyWindow.Get_Key_Action();
                         break;
-                    case 12:
+                    case (int)SmartBarZones.EGameSuite.egsSwipe_Right_ID:
                         m_Profiles[m_iSelectedProfileIndex].Swipes.YourOwn.sSwipeRightActionName = recordKeyWindow.Get_Action_Name();
                         m_Profiles[m_iSelectedProfileIndex].Swipes.YourOwn.iSwipeRightRecordTime = recordKeyWindow.Get_Record_Time();
                         m_Profiles[m_iSelectedProfileIndex].Swipes.YourOwn.bSwipeRightAction = recordKeyWindow.Get_Key_Action();

@@ -158,10 +158,10 @@ namespace Welberex.GameSuite.Views
             return;
         }
         /// <summary>
-        /// Keeps the moved thumb within MIN_SLIDER_VAL to MAX_SLIDER_VAL - 15, which is 15 to 85.
-        /// For example, a drag to 90 is set back to 85. Writing slider.Value raises ValueChanged
-        /// again with the clamped value. Returning true lets the caller skip its gap logic and
-        /// event, because that nested call runs them.
+        /// Keeps the moved thumb within MIN_SLIDER_VAL to MAX_SLIDER_VAL - MIN_SLIDER_VAL, which is
+        /// 15 to 85. For example, a drag to 90 is set back to 85. Writing slider.Value raises
+        /// ValueChanged again with the clamped value. Returning true lets the caller skip its gap
+        /// logic and event, because that nested call runs them.
         /// </summary>
         public bool Slider_Boundary_Check(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
@@ -171,9 +171,9 @@ namespace Welberex.GameSuite.Views
                 slider.Value = MIN_SLIDER_VAL;
                 return true;
             }
-            else if (e.NewValue > MAX_SLIDER_VAL - 15)
+            else if (e.NewValue > MAX_SLIDER_VAL - MIN_SLIDER_VAL)
             {
-                slider.Value = MAX_SLIDER_VAL - 15;
+                slider.Value = MAX_SLIDER_VAL - MIN_SLIDER_VAL;
                 return true;
             }
             else

@@ -13,7 +13,7 @@ namespace Welberex.GameSuite.Views
     public partial class Record_Key_Edit_Window : Window
     {
         /// <summary>
-        /// 30 × 1000 gives the same 30000 ms as the cap in TextChanged.
+        /// 30 × 1000 gives the 30000 ms cap in TextChanged.
         /// </summary>
         internal const int MAX_MILLI_SEC_TIME = 1000;
         internal const int MAX_TICK_BASE = 1;
@@ -106,8 +106,8 @@ namespace Welberex.GameSuite.Views
         }
 
         /// <summary>
-        /// Action codes are 1 to delete the key, 2 to delete all subkeys, and 3 to apply
-        /// Get_Delay_Time.
+        /// The action is an EEditorAction of Record_Key_Window: delete the key, delete all
+        /// subkeys, or apply Get_Delay_Time.
         /// </summary>
         private void Record_Key_Edit_Ok_Button_Click(object sender, RoutedEventArgs e)
         {
@@ -116,16 +116,16 @@ namespace Welberex.GameSuite.Views
             {
                 if (m_bDDeleteSubKeyTree)
                 {
-                    m_iAction = 2;
+                    m_iAction = (int)Record_Key_Window.EEditorAction.eeaDeleteSubKey;
                 }
                 else
                 {
-                    m_iAction = 1;
+                    m_iAction = (int)Record_Key_Window.EEditorAction.eeaDeleteKey;
                 }
             }
             else
             {
-                m_iAction = 3;
+                m_iAction = (int)Record_Key_Window.EEditorAction.eeaUpdateDelay;
 
             }
             Close();
@@ -136,11 +136,11 @@ namespace Welberex.GameSuite.Views
             this.DialogResult = true;
             if (m_bDDeleteSubKeyTree)
             {
-                m_iAction = 2;
+                m_iAction = (int)Record_Key_Window.EEditorAction.eeaDeleteSubKey;
             }
             else
             {
-                m_iAction = 1;
+                m_iAction = (int)Record_Key_Window.EEditorAction.eeaDeleteKey;
             }
             Close();
         }
@@ -191,9 +191,9 @@ namespace Welberex.GameSuite.Views
                 // Values above 30000 ms are clamped, so a typed "45000" becomes "30000", and so
                 // are digits past the int range. The assignment raises this handler again, which
                 // then stores the clamped text.
-                else if (!bNumber || iDelayTime > 30000)
+                else if (!bNumber || iDelayTime > MAX_SEC_TIME * MAX_MILLI_SEC_TIME)
                 {
-                    edTextBox.Text = (30000).ToString();
+                    edTextBox.Text = (MAX_SEC_TIME * MAX_MILLI_SEC_TIME).ToString();
                 }
                 m_sDelayTime = edTextBox.Text;
             }

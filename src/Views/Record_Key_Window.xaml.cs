@@ -56,7 +56,7 @@ namespace Welberex.GameSuite.Views
                 Array.Copy(desc, overlay2, Math.Min(desc.Length, overlay2.Length));
 
                 // overlay description
-                overlay2.CopyTo(m_bActionKey, 12);
+                overlay2.CopyTo(m_bActionKey, Configuration.MACRO_DESCRIPTION_OFFSET);
             }
 
             return m_bActionKey;            
@@ -753,21 +753,19 @@ namespace Welberex.GameSuite.Views
 
                 if (win.DialogResult == true)
                 {
-                    // The edit window reports plain integers 1–3, which are matched by hand here
-                    // rather than through EEditorAction.
                     switch (win.Get_Action())
                     {
-                        case 3:// update delay time
+                        case (int)EEditorAction.eeaUpdateDelay:
                             {
                                 m_bActionKey = Record_Key_Tree_UpdateKeyTree(this.Key_Editor_TreeView, iNode, EEditorAction.eeaUpdateDelay, Convert.ToInt32(win.Get_Delay_Time()), m_bActionKey);
                             }
                             break;
-                        case 1:// delete key
+                        case (int)EEditorAction.eeaDeleteKey:
                             {
                                 m_bActionKey = Record_Key_Tree_UpdateKeyTree(this.Key_Editor_TreeView, iNode, EEditorAction.eeaDeleteKey, Convert.ToInt32(win.Get_Delay_Time()), m_bActionKey);
                             }
                             break;
-                        case 2:// delete all subkeys
+                        case (int)EEditorAction.eeaDeleteSubKey:
                             {
                                 int iSubNode = 1;
                                 if (selectedItem.HasItems)
@@ -812,12 +810,12 @@ namespace Welberex.GameSuite.Views
             // Further keys are ignored.
             if (m_bRecording == true && m_RealTime_Macro.dwEventCount + 2 <= MAX_KEY_MACRO)
             {
-                m_RealTime_Macro.Event[m_RealTime_Macro.dwEventCount].data.type = 1;
+                m_RealTime_Macro.Event[m_RealTime_Macro.dwEventCount].data.type = INPUT_KEYBOARD;
                 m_RealTime_Macro.Event[m_RealTime_Macro.dwEventCount].data.union.ki.wScan = key;
                 m_RealTime_Macro.Event[m_RealTime_Macro.dwEventCount].data.union.ki.dwFlags = 0;
                 m_RealTime_Macro.Event[m_RealTime_Macro.dwEventCount++].data.union.ki.time = 0;
 
-                m_RealTime_Macro.Event[m_RealTime_Macro.dwEventCount].data.type = 1;
+                m_RealTime_Macro.Event[m_RealTime_Macro.dwEventCount].data.type = INPUT_KEYBOARD;
                 m_RealTime_Macro.Event[m_RealTime_Macro.dwEventCount].data.union.ki.wScan = key;
                 m_RealTime_Macro.Event[m_RealTime_Macro.dwEventCount].data.union.ki.dwFlags = 1;
                 m_RealTime_Macro.Event[m_RealTime_Macro.dwEventCount++].data.union.ki.time = 0;
@@ -874,7 +872,7 @@ namespace Welberex.GameSuite.Views
             /// <summary>
             /// MAX_DESCRIPTION_LENGTH(64)
             /// </summary>
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 64)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = MAX_DESCRIPTION_LENGTH)]
             public ushort[] wcDescription;
             public Int32 dwType;
             public UInt64 ulLocale;
@@ -882,7 +880,7 @@ namespace Welberex.GameSuite.Views
             /// <summary>
             /// MAX_KEY_MACRO(256)
             /// </summary>
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = MAX_KEY_MACRO)]
             public MacroEvent[] Event;
         }
 
