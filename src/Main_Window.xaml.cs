@@ -1025,7 +1025,7 @@ namespace Welberex.GameSuite
                         // A stored boundary of 0 or less gives the centre, 50.
                         Press_Zones_Slider.Slider1Value = m_Profiles[m_iSelectedProfileIndex].PressZone[0].iZoneSize > 0 ? m_Profiles[m_iSelectedProfileIndex].PressZone[0].iZoneSize : 50;
                     }
-                    Press_Zones_Slider.Visibility = Visibility.Visible;;
+                    Press_Zones_Slider.Visibility = Visibility.Visible;
                     break;  
 
                 case 3:
@@ -1039,7 +1039,7 @@ namespace Welberex.GameSuite
                         Press_Zones_Slider.Slider2Value = m_Profiles[m_iSelectedProfileIndex].PressZone[1].iZoneSize > 0 ? m_Profiles[m_iSelectedProfileIndex].PressZone[1].iZoneSize : 66;
                         Press_Zones_Slider.Slider1Value = m_Profiles[m_iSelectedProfileIndex].PressZone[0].iZoneSize > 0 ? m_Profiles[m_iSelectedProfileIndex].PressZone[0].iZoneSize : 33;
                     }
-                    Press_Zones_Slider.Visibility = Visibility.Visible;;
+                    Press_Zones_Slider.Visibility = Visibility.Visible;
                     break;
 
                 case 4:

@@ -27,7 +27,7 @@ namespace Welberex.GameSuite.Views
 
         public static DependencyProperty Slider3ValueProperty =
            DependencyProperty.Register("Slider3Value", typeof(double), typeof(MultiThumbSlider),
-                                        new UIPropertyMetadata((double)(double)0));
+                                        new UIPropertyMetadata((double)0));
 
         public static DependencyProperty Slider4ValueProperty =
            DependencyProperty.Register("Slider4Value", typeof(double), typeof(MultiThumbSlider),

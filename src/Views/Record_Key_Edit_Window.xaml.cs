@@ -29,7 +29,7 @@ namespace Welberex.GameSuite.Views
         /// </summary>
         public int Get_Action()
         {
-            return m_iAction; ;
+            return m_iAction;
         }
 
         public string Get_Delay_Time()

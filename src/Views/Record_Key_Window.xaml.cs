@@ -453,8 +453,7 @@ namespace Welberex.GameSuite.Views
         private void Record_Key_Tree_Create_With_Macro(TreeView tree, MacroEvent[] KeyMacros)
         {
             Record_Key_Tree_CreateRootNode(tree);
-            TreeNode ParentNode = null;
-            Record_Key_Tree_AddNode(tree, KeyMacros, ParentNode, 0);
+            Record_Key_Tree_AddNode(tree, KeyMacros, null, 0);
         }
 
         /// <summary>
@@ -513,10 +512,7 @@ namespace Welberex.GameSuite.Views
             }
 
             KeyMacro NewMacro = Record_Key_BinaryToStructure(NewBinary);
-            Byte[] sBinary = m_bActionKey;
-            KeyMacro OldMacro = Record_Key_BinaryToStructure(sBinary);
-            int NewMacroSize = NewBinary.Length;
-            int iSize = Marshal.SizeOf(typeof(MacroEvent)) * ((NewMacro.dwEventCount + OldMacro.dwEventCount > MAX_KEY_MACRO) ? (MAX_KEY_MACRO - NewMacro.dwEventCount) : (OldMacro.dwEventCount));
+            KeyMacro OldMacro = Record_Key_BinaryToStructure(m_bActionKey);
             int iMove = 0;
 
             for (int index = NewMacro.dwEventCount; index < MAX_KEY_MACRO; index++)
@@ -536,8 +532,6 @@ namespace Welberex.GameSuite.Views
 
             //update event count
             NewMacro.dwEventCount = (NewMacro.dwEventCount + OldMacro.dwEventCount > MAX_KEY_MACRO) ? MAX_KEY_MACRO : (NewMacro.dwEventCount + OldMacro.dwEventCount);
-
-            NewMacroSize += iSize;
 
             return Record_Key_StructureToBinary(NewMacro);
         }
@@ -577,10 +571,6 @@ namespace Welberex.GameSuite.Views
             {
                 Buffer.BlockCopy(binary, iOldPosition, binary, iNewPosition, iMacroSizeNormal - iOldPosition);
             }
-            else
-            {
-                iOldPosition = iNewPosition;
-            }
 
             for (int index = iClearPosition; index < iMacroSizeNormal; index++)
             {
@@ -589,7 +579,6 @@ namespace Welberex.GameSuite.Views
 
             Macro = Record_Key_BinaryToStructure(binary);
             Macro.dwEventCount -= iNodeCount;
-            iMacroSizeNormal -= iNodeSize;
 
             if (Macro.dwEventCount == 0)
             {
@@ -715,8 +704,7 @@ namespace Welberex.GameSuite.Views
                 return 0;
             }
 
-            Byte[] binary = m_bActionKey;
-            KeyMacro Macro = Record_Key_BinaryToStructure(binary);
+            KeyMacro Macro = Record_Key_BinaryToStructure(m_bActionKey);
             return Macro.Event[iNode].data.union.ki.time;
         }
 

@@ -480,8 +480,7 @@ namespace Welberex.GameSuite.Views
 
         private Icon GetMetroAppIcon(String AppPath, String AppPackageName, String AppUserModelId)
         {
-            Icon A_Icon = GetMetroAppIconFromManifest(AppPath, AppPackageName, AppUserModelId);
-            return A_Icon;
+            return GetMetroAppIconFromManifest(AppPath, AppPackageName, AppUserModelId);
         }
         
         /// <summary>

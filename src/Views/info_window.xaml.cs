@@ -87,8 +87,7 @@ namespace Welberex.GameSuite.Views
 
         private void CreateInfoTree(TreeView tree, InfoNode[] item)
         {
-            System.Windows.Forms.TreeNode ParentNode = null;
-            AddNode(tree, item, ParentNode, item.Length - 1);
+            AddNode(tree, item, null, item.Length - 1);
         }
 
         private void Info_TreeView_Loaded(object sender, RoutedEventArgs e)
