@@ -85,13 +85,13 @@ namespace Welberex.GameSuite
         private void Add_Setting_To_Profile(Profile_Content newProfile, SmartBarZones SmartBarZones, SmartBarScrollAndZoom SmartBarScrollAndZoom, SmartBarGestureSettings SmartBarGestureSettings)
         {
             int index = 0;
-            foreach (var pszZones in SmartBarZones.Zones)
+            foreach (var zone in SmartBarZones.Zones)
             {
                 Press_Zone_Content newZone  = new Press_Zone_Content();
 
-                newZone.sActionName         = pszZones.sActionName;
-                newZone.iZoneSize           = pszZones.iZoneSize;
-                newZone.bZoneAction         = pszZones.bZoneAction;
+                newZone.sActionName         = zone.sActionName;
+                newZone.iZoneSize           = zone.iZoneSize;
+                newZone.bZoneAction         = zone.bZoneAction;
 
                 newProfile.PressZone.Insert(index++, newZone);
             }
@@ -240,13 +240,13 @@ namespace Welberex.GameSuite
             newSmartBarZonesSetting.iZonesNumber = m_Profiles[m_iSelectedProfileIndex].iPressZoneCount;
 
             int index = 0;
-            foreach (var pszZones in m_Profiles[m_iSelectedProfileIndex].PressZone)
+            foreach (var zone in m_Profiles[m_iSelectedProfileIndex].PressZone)
             {
                 Press_Zone_Content newZone  = new Press_Zone_Content();
 
-                newZone.iZoneSize           = pszZones.iZoneSize;
-                newZone.sActionName         = pszZones.sActionName;
-                newZone.bZoneAction         = pszZones.bZoneAction;
+                newZone.iZoneSize           = zone.iZoneSize;
+                newZone.sActionName         = zone.sActionName;
+                newZone.bZoneAction         = zone.bZoneAction;
 
                 // Only size, name and action are copied. Record time is left at its default.
                 newSmartBarZonesSetting.Zones.Insert(index++, newZone);
@@ -689,14 +689,14 @@ namespace Welberex.GameSuite
         }
         private void Profile_ComboBox_Loaded(object sender, RoutedEventArgs e)
         {
-            var m_ProfileComboBox = (sender as ComboBox );
+            var profileComboBox = (sender as ComboBox );
             m_ProfilesList = new ObservableCollection<ComboBoxItem>();
 
-            foreach (var pszProfiles in m_Profiles)
+            foreach (var profile in m_Profiles)
             {
                 ComboBoxItem newProfile = new ComboBoxItem();
 
-                newProfile.Content      = pszProfiles.sProfileName;
+                newProfile.Content      = profile.sProfileName;
                 newProfile.Tag          = m_iTotalProfile;
 
                 // Tag and position equal the profile's index in m_Profiles. The two lists must
@@ -704,10 +704,10 @@ namespace Welberex.GameSuite
                 m_ProfilesList.Insert(m_iTotalProfile++, newProfile);
             }
 
-            m_ProfileComboBox.ItemsSource = m_ProfilesList;
+            profileComboBox.ItemsSource = m_ProfilesList;
             // Setting the index raises SelectionChanged, which selects and reloads the first
             // profile.
-            m_ProfileComboBox.SelectedIndex = 0;
+            profileComboBox.SelectedIndex = 0;
         }
 
         private void Profile_reload(object sender, RoutedEventArgs e)
@@ -773,7 +773,7 @@ namespace Welberex.GameSuite
 
         private void Profile_ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)    
         {
-            var m_ProfileComboBox = (sender as ComboBox );
+            var profileComboBox = (sender as ComboBox );
 
             if (m_Profiles.Count == 0)
             {
@@ -782,31 +782,31 @@ namespace Welberex.GameSuite
 
             // SelectedIndex becomes -1 when the selected item is removed. Setting it to 0 here
             // raises this handler again before the rest of this call runs.
-            if (m_ProfileComboBox.SelectedIndex < 0)
+            if (profileComboBox.SelectedIndex < 0)
             {
                 //
                 // Force select default profile
                 //
-                m_ProfileComboBox.SelectedIndex = 0;
+                profileComboBox.SelectedIndex = 0;
 
-                Load_Setting_From_File(m_Profiles[m_ProfileComboBox.SelectedIndex].sProfilePath);
+                Load_Setting_From_File(m_Profiles[profileComboBox.SelectedIndex].sProfilePath);
             }
-            else if ((m_ProfileComboBox.SelectedIndex != m_iSelectedProfileIndex) && (m_iSelectedProfileIndex < m_Profiles.Count))
+            else if ((profileComboBox.SelectedIndex != m_iSelectedProfileIndex) && (m_iSelectedProfileIndex < m_Profiles.Count))
             {
-                if (m_Profiles[m_ProfileComboBox.SelectedIndex].sProfilePath != null)
+                if (m_Profiles[profileComboBox.SelectedIndex].sProfilePath != null)
                 {
-                    Load_Setting_From_File(m_Profiles[m_ProfileComboBox.SelectedIndex].sProfilePath);
+                    Load_Setting_From_File(m_Profiles[profileComboBox.SelectedIndex].sProfilePath);
                 }
             }
             // From here on m_iSelectedProfileIndex is what every other method uses to reach the
             // profile.
-            m_iSelectedProfileIndex = m_ProfileComboBox.SelectedIndex;
+            m_iSelectedProfileIndex = profileComboBox.SelectedIndex;
 
             Profile_reload(sender, e);
             //
             // Update to PersistState
             //
-            if (m_Profiles[m_ProfileComboBox.SelectedIndex].sProfilePath == null)
+            if (m_Profiles[profileComboBox.SelectedIndex].sProfilePath == null)
             {
                 //
                 // New Profile, need to save it
@@ -1129,36 +1129,36 @@ namespace Welberex.GameSuite
                 List.Add(index.ToString());
             }
 
-            var m_PressZoneComboBox = (sender as ComboBox);
-            m_PressZoneComboBox.ItemsSource = List;
+            var pressZoneComboBox = (sender as ComboBox);
+            pressZoneComboBox.ItemsSource = List;
 
             // Needs a selected profile. The index is the zone count minus one, because the items
             // are "1" to "5".
-            m_PressZoneComboBox.SelectedIndex = m_Profiles[m_iSelectedProfileIndex].iPressZoneCount - 1;
+            pressZoneComboBox.SelectedIndex = m_Profiles[m_iSelectedProfileIndex].iPressZoneCount - 1;
 
             Press_Zones_Reload(sender, e, false);
         }
 
         private void Press_Zones_ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var m_PressZoneComboBox = (sender as ComboBox);
+            var pressZoneComboBox = (sender as ComboBox);
             bool bReset = false;
 
             // Shrinking removes zones from the end, down to the new count. For example, going from
             // 5 to 2 removes indices 4, 3 and 2. Growing appends blank zones and forces a reset,
             // so the slider's default boundaries are used.
-            if (m_Profiles[m_iSelectedProfileIndex].iPressZoneCount != m_PressZoneComboBox.SelectedIndex + 1)
+            if (m_Profiles[m_iSelectedProfileIndex].iPressZoneCount != pressZoneComboBox.SelectedIndex + 1)
             { 
-                if (m_Profiles[m_iSelectedProfileIndex].iPressZoneCount > m_PressZoneComboBox.SelectedIndex + 1)
+                if (m_Profiles[m_iSelectedProfileIndex].iPressZoneCount > pressZoneComboBox.SelectedIndex + 1)
                 {
-                    for (int index = m_Profiles[m_iSelectedProfileIndex].iPressZoneCount - 1; index != m_PressZoneComboBox.SelectedIndex; index--)
+                    for (int index = m_Profiles[m_iSelectedProfileIndex].iPressZoneCount - 1; index != pressZoneComboBox.SelectedIndex; index--)
                     {
                         m_Profiles[m_iSelectedProfileIndex].PressZone.RemoveAt(index);
                     }
                 }
-                else if (m_Profiles[m_iSelectedProfileIndex].iPressZoneCount < m_PressZoneComboBox.SelectedIndex + 1)
+                else if (m_Profiles[m_iSelectedProfileIndex].iPressZoneCount < pressZoneComboBox.SelectedIndex + 1)
                 {
-                    for (int index = m_Profiles[m_iSelectedProfileIndex].iPressZoneCount; index != m_PressZoneComboBox.SelectedIndex + 1; index++)
+                    for (int index = m_Profiles[m_iSelectedProfileIndex].iPressZoneCount; index != pressZoneComboBox.SelectedIndex + 1; index++)
                     {
                         Press_Zone_Content newZone = new Press_Zone_Content();
 
@@ -1182,7 +1182,7 @@ namespace Welberex.GameSuite
 
             // The count is written only after the list has been resized, so it matches
             // PressZone.Count.
-            m_Profiles[m_iSelectedProfileIndex].iPressZoneCount = m_PressZoneComboBox.SelectedIndex + 1;
+            m_Profiles[m_iSelectedProfileIndex].iPressZoneCount = pressZoneComboBox.SelectedIndex + 1;
 
             Press_Zones_Reload(sender, e, bReset);
 
@@ -2079,11 +2079,11 @@ namespace Welberex.GameSuite
                 // m_iTotalProfile back up.
                 Auto_Save();
 
-                foreach (var pszProfiles in m_Profiles)
+                foreach (var profile in m_Profiles)
                 {
                     ComboBoxItem newProfile = new ComboBoxItem();
 
-                    newProfile.Content      = pszProfiles.sProfileName;
+                    newProfile.Content      = profile.sProfileName;
                     newProfile.Tag          = m_iTotalProfile;
 
                     m_ProfilesList.Insert(m_iTotalProfile++, newProfile);

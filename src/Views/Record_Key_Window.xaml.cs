@@ -51,12 +51,12 @@ namespace Welberex.GameSuite.Views
             if (m_bActionKey != null)
             {
                 // Convert string for Macro description
-                Byte[] overlay2 = new Byte[MAX_DESCRIPTION_LENGTH * sizeof(ushort)];
+                Byte[] overlay = new Byte[MAX_DESCRIPTION_LENGTH * sizeof(ushort)];
                 Byte[] desc = Encoding.Unicode.GetBytes(this.Get_Action_Name());
-                Array.Copy(desc, overlay2, Math.Min(desc.Length, overlay2.Length));
+                Array.Copy(desc, overlay, Math.Min(desc.Length, overlay.Length));
 
                 // overlay description
-                overlay2.CopyTo(m_bActionKey, Configuration.MACRO_DESCRIPTION_OFFSET);
+                overlay.CopyTo(m_bActionKey, Configuration.MACRO_DESCRIPTION_OFFSET);
             }
 
             return m_bActionKey;            
@@ -156,7 +156,7 @@ namespace Welberex.GameSuite.Views
         }
         #endregion
 
-        #region public_public_Methods
+        #region public_methods
 
         public Record_Key_Window(Int32 zoneID, String appName, String actionName,  Byte[] bKey, String editorName)
         {

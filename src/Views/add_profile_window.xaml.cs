@@ -187,13 +187,13 @@ namespace Welberex.GameSuite.Views
         {
             if (icon != null)
             {
-                MemoryStream mono = new MemoryStream();
+                MemoryStream pngStream = new MemoryStream();
                 Bitmap bitmap = icon.ToBitmap();
-                bitmap.Save(mono, System.Drawing.Imaging.ImageFormat.Png);
+                bitmap.Save(pngStream, System.Drawing.Imaging.ImageFormat.Png);
                 bitmap.Dispose();
                 // The decoder reads from the current position, so the stream is rewound.
-                mono.Position = 0;
-                return mono;
+                pngStream.Position = 0;
+                return pngStream;
             }
             return null;
         }
@@ -403,7 +403,7 @@ namespace Welberex.GameSuite.Views
 
         private Icon  GetMetroAppIconFromApplication(XElement Application, String AppPath)
         {
-            Icon A_Icon = null;
+            Icon icon = null;
             IEnumerable<XElement> xmlItems = Application.Elements();
             foreach (XElement xmlItem in xmlItems)
             {
@@ -415,9 +415,9 @@ namespace Welberex.GameSuite.Views
                     var attr = xmlItem.Attribute(st);
                     if (attr != null)
                     {
-                        A_Icon = GetMetroAppIconFromIconFile(AppPath, attr.Value);
-                        if (A_Icon != null)
-                            return A_Icon;
+                        icon = GetMetroAppIconFromIconFile(AppPath, attr.Value);
+                        if (icon != null)
+                            return icon;
                     }
                 }
             }
