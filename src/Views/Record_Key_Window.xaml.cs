@@ -51,7 +51,7 @@ namespace Welberex.GameSuite.Views
             if (m_bActionKey != null)
             {
                 // Convert string for Macro description
-                Byte[] overlay = new Byte[MAX_DESCRIPTION_LENGTH * sizeof(ushort)];
+                Byte[] overlay = new Byte[Configuration.MACRO_DESCRIPTION_SIZE];
                 Byte[] desc = Encoding.Unicode.GetBytes(this.Get_Action_Name());
                 Array.Copy(desc, overlay, Math.Min(desc.Length, overlay.Length));
 
